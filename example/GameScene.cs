@@ -29,6 +29,8 @@ public class GameScene {
 	public Promo promo;
 	public Illuminati illuminati;
 	public tk2dTiledSprite tiles;
+	public GameObject playButton, airplane, logo;
+	public GameObject[] clouds;
 
 	/// <summary>Starts from a clean engine, builds and loads the scene, and runs its first frame.</summary>
 	public static GameScene load(int? seed = null) {
@@ -168,7 +170,7 @@ public class GameScene {
 		add("bubble", illuminati.texts[0].transform).SetActive(false);
 		pies = text("pieCounter", menuObject.transform);
 		pies.gameObject.tag = "PiePoints";
-		add("playButton", menuObject.transform, typeof(RectTransform), typeof(Pulsating));
+		playButton = add("playButton", menuObject.transform, typeof(RectTransform), typeof(Pulsating));
 
 		game.ingame = ingame = add<IngameInterface>("Ingame", null);
 		ingame.bar = add("bar", ingame.transform);
@@ -199,17 +201,19 @@ public class GameScene {
 		hill.objectSprites = sprites("hill_day", "hill_dusk", "dune");
 		game.bg.themeObjects = themes.ToArray();
 
-		add("cloud1", null, typeof(Cloud)).transform.position = new Vector3(-4f, 3.5f, 0f);
-		add("cloud2", null, typeof(Cloud)).transform.position = new Vector3(6f, 2.5f, 0f);
-		add("airplane", null, typeof(AirPLane)).transform.position = new Vector3(80f, 3f, 0f);
-		GameObject logo = add("logo", null, typeof(SpriteRenderer));
+		clouds = new[] { add("cloud1", null, typeof(Cloud)), add("cloud2", null, typeof(Cloud)) };
+		clouds[0].transform.position = new Vector3(-4f, 3.5f, 0f);
+		clouds[1].transform.position = new Vector3(6f, 2.5f, 0f);
+		airplane = add("airplane", null, typeof(AirPLane));
+		airplane.transform.position = new Vector3(80f, 3f, 0f);
+		logo = add("logo", null, typeof(SpriteRenderer));
 		logo.GetComponent<SpriteRenderer>().sprite = new Sprite("logo");
 		logo.ScreenPlacement(ScreenPosition.UpperMiddle, new Vector2(0f, 150f));
 		logo.AddComponent<XScaleModifayer>().XMaxSize = 40f;
 
-		wheel = add<DailyRewardPopup>("DailyReward", null);
-		wheel.wheel = add("wheel", wheel.transform, typeof(RectTransform), typeof(EventTrigger)).GetComponent<RectTransform>();
+		wheel = add<DailyRewardPopup>("Wheel", null);
 		wheel.content = add("content", wheel.transform);
+		wheel.wheel = add("wheel", wheel.content.transform, typeof(RectTransform), typeof(EventTrigger)).GetComponent<RectTransform>();
 		wheel.videoBtn = add<Button>("videoBtn", wheel.content.transform);
 		wheel.points = text("points", wheel.content.transform);
 		wheel.video = video;
@@ -245,10 +249,12 @@ public class GameScene {
 		for (int i = (int)Math.Round(seconds * 60f); i > 0; i--) Engine.frame();
 	}
 
-	/// <summary>Presses a scene button: a button that is not interactable does nothing.</summary>
-	static void tap(GameObject button, Action onClick) {
-		if (button.GetComponent<Button>().interactable) onClick();
-		else Console.WriteLine("[button] " + button.name + " is not interactable");
+	/// <summary>Taps a part of the scene: one that is hidden, not interactable or not listening does nothing.</summary>
+	static void tap(GameObject target, Action onClick) {
+		Button button = target.GetComponent<Button>();
+		EventTrigger trigger = target.GetComponent<EventTrigger>();
+		if (target.activeInHierarchy && (button == null || button.interactable) && (trigger == null || trigger.enabled)) onClick();
+		else Console.WriteLine("[tap] " + target.name + " does not respond");
 	}
 
 	/// <summary>Runs one typed command; each but state and wait takes effect in one frame.</summary>
@@ -265,19 +271,19 @@ public class GameScene {
 			case "rescue": tap(ingame.rescueBtn, ingame.usePropeller); break;
 			case "target": tap(ingame.targetBtn, ingame.useTrajectory); break;
 			case "crate" when crates.ContainsKey(arg): crates[arg].purchase(); break;
-			case "unlock-buy": unlock.buy(); break;
-			case "unlock-close": unlock.close(); break;
-			case "saveme-continue": saveme.continueGame(); break;
-			case "saveme-giveup": saveme.giveUp(); break;
+			case "unlock-buy": tap(unlock.panel, unlock.buy); break;
+			case "unlock-close": tap(unlock.panel, unlock.close); break;
+			case "saveme-continue": tap(saveme.panel, saveme.continueGame); break;
+			case "saveme-giveup": tap(saveme.panel, saveme.giveUp); break;
 			case "wheel": wheel.show(); break;
-			case "spin": wheel.spin(); break;
+			case "spin": tap(wheel.wheel.gameObject, wheel.spin); break;
 			case "video": tap(wheel.videoBtn.gameObject, wheel.watchVideo); break;
-			case "wheel-close": wheel.close(); break;
+			case "wheel-close": tap(wheel.content, wheel.close); break;
 			case "leaderboard": menu.GetComponent<LeaderBoards>().openLeaderBoard(); break;
 			case "buy" when arg.Length == 1 && arg[0] >= '1' && arg[0] <= '4': tap(purchases[arg[0] - '1'].gameObject, purchases[arg[0] - '1'].purchase); break;
 			case "restore": tap(purchases[4].gameObject, purchases[4].restore); break;
-			case "promo-open": promo.onClick(); break;
-			case "promo-close": promo.close(); break;
+			case "promo-open": tap(promo.panel, promo.onClick); break;
+			case "promo-close": tap(promo.panel, promo.close); break;
 			case "illuminati" when arg == "sad": illuminati.setSad(); break;
 			case "illuminati" when arg == "happy": illuminati.sethappy(); break;
 			case "illuminati" when arg == "reset": illuminati.reset(); break;
@@ -298,18 +304,15 @@ public class GameScene {
 	public string state() {
 		GameObject c = player;
 		Vector3 at = c.transform.position;
-		var open = new List<string>();
-		if (saveme.panel.activeSelf) open.Add("saveme");
-		if (unlock.panel.activeSelf) open.Add("unlock");
-		if (wheel.content.activeSelf) open.Add("wheel");
-		if (promo.gameObject.activeSelf && promo.panel.activeSelf) open.Add("promo");
+		string[] open = new[] { saveme.panel, unlock.panel, wheel.content, promo.panel }.Where(p => p.activeInHierarchy)
+			.Select(p => p.transform.parent.gameObject.name.ToLower()).ToArray();
 		IEnumerable<string> ahead = GameObject.FindGameObjectsWithTag("Platform").Select(p => p.transform.position)
 			.Where(p => p.x > at.x).OrderBy(p => p.x).Take(3).Select(p => "(" + f(p.x) + "," + f(p.y) + ")");
 		return "score=" + ingame.score.text + " best=" + ObscuredPrefs.GetInt("Best") + " pies=" + pies.text
 			+ " rescues=" + ingame.rescueBtn.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text
 			+ " targets=" + ingame.targetBtn.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text
 			+ " character=" + c.name + " x=" + f(at.x) + " y=" + f(at.y) + " ready=" + c.GetComponent<Character>().canShoot()
-			+ " menu=" + (menu.alpha >= 0.5f ? "shown" : "hidden") + " popup=" + (open.Count == 0 ? "none" : string.Join(",", open))
+			+ " menu=" + (menu.alpha >= 0.5f ? "shown" : "hidden") + " popup=" + (open.Length == 0 ? "none" : string.Join(",", open))
 			+ " theme=" + tiles.spriteName + " next=" + string.Join(" ", ahead);
 	}
 }

@@ -9,7 +9,6 @@ internal static class Plugins {
 	internal static void reset() {
 		foreach (Action d in drops) d();
 		drops.Clear();
-		DarkTonic.MasterAudio.MasterAudio.mutedBuses.Clear();
 		Heyzap.HZInterstitialAd.slot.clear();
 		Heyzap.HZIncentivizedAd.slot.clear();
 		AndroidInAppPurchaseManager.ActionProductPurchased = AndroidInAppPurchaseManager.ActionProductConsumed = null;
