@@ -12,6 +12,7 @@ public abstract class GameTest : IDisposable {
 	readonly StringWriter output = new StringWriter();
 	readonly string prefs = Path.GetTempFileName();
 	protected GameScene scene;
+	protected int seed = 3;
 
 	protected GameTest() {
 		PlayerPrefs.path = prefs;
@@ -27,7 +28,7 @@ public abstract class GameTest : IDisposable {
 	protected void launch(params (string key, int value)[] stored) {
 		foreach (var (key, value) in stored) ObscuredPrefs.SetInt(key, value);
 		if (ObscuredPrefs.GetDouble("DailyRewardTime") == 0) ObscuredPrefs.SetDouble("DailyRewardTime", (DateTime.Now - new DateTime(2015, 1, 1)).TotalMinutes);
-		scene = GameScene.load(3);
+		scene = GameScene.load(seed);
 		scene.wait(0.1f);
 	}
 
