@@ -78,7 +78,6 @@ public class GameScene {
 		p.tombStone.SetActive(false);
 		if (!start) {
 			GameObject pie = add("pie", g.transform, typeof(Pie), typeof(BoxCollider2D));
-			pie.transform.localPosition = new Vector3(0f, 0f, 0f);
 			pie.GetComponent<BoxCollider2D>().isTrigger = true;
 			pie.GetComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
 			pie.GetComponent<Pie>().min = -2f;
