@@ -50,10 +50,11 @@ namespace UnityEngine {
 			List<BoxCollider2D> boxes = Engine.objects.Where(g => g.live).SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(b => b.on).ToList();
 			foreach (Rigidbody2D body in Engine.objects.Where(g => g.live).Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b != null).ToList()) {
 				Vector2 from = body.position;
-				if (body.target != null) body.position = body.target.Value;
+				Vector2? target = body.target;
 				body.target = null;
+				if (target != null) body.position = target.Value;
 				if (body.isKinematic) continue;
-				if (body.position == from) {
+				if (target == null) {
 					body.velocity += gravity * (body.gravityScale * dt);
 					body.position = from + body.velocity * dt;
 				}

@@ -24,10 +24,12 @@ public abstract class GameTest : IDisposable {
 		File.Delete(prefs);
 	}
 
+	protected static double minutesNow => (DateTime.Now - new DateTime(2015, 1, 1)).TotalMinutes;
+
 	/// <summary>Launches with these stored values; the wheel stays shut unless a test set DailyRewardTime.</summary>
 	protected void launch(params (string key, int value)[] stored) {
 		foreach (var (key, value) in stored) ObscuredPrefs.SetInt(key, value);
-		if (ObscuredPrefs.GetDouble("DailyRewardTime") == 0) ObscuredPrefs.SetDouble("DailyRewardTime", (DateTime.Now - new DateTime(2015, 1, 1)).TotalMinutes);
+		if (ObscuredPrefs.GetDouble("DailyRewardTime") == 0) ObscuredPrefs.SetDouble("DailyRewardTime", minutesNow);
 		scene = GameScene.load(seed);
 		scene.wait(0.1f);
 	}

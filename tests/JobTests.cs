@@ -180,7 +180,7 @@ public class JobTests : GameTest {
 		scene.wait(5.1f);
 		int pies = int.Parse(state("pies"));
 		Assert.True(pies >= 10);
-		Assert.InRange((DateTime.Now - new DateTime(2015, 1, 1)).TotalMinutes - ObscuredPrefs.GetDouble("DailyRewardTime"), 0, 1);
+		Assert.InRange(minutesNow - ObscuredPrefs.GetDouble("DailyRewardTime"), 0, 1);
 		run("video");
 		scene.wait(0.2f);
 		Assert.Equal(2 * pies, int.Parse(state("pies")));

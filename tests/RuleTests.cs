@@ -108,11 +108,10 @@ public class RuleTests : GameTest {
 
 	[Fact]
 	public void theWheelOpensAgainOnlyAfterADay() {
-		double now = (DateTime.Now - new DateTime(2015, 1, 1)).TotalMinutes;
-		ObscuredPrefs.SetDouble("DailyRewardTime", now - 1439);
+		ObscuredPrefs.SetDouble("DailyRewardTime", minutesNow - 1439);
 		launch();
 		Assert.Equal("none", state("popup"));
-		ObscuredPrefs.SetDouble("DailyRewardTime", now - 1441);
+		ObscuredPrefs.SetDouble("DailyRewardTime", minutesNow - 1441);
 		launch();
 		Assert.Contains("wheel", state("popup"));
 	}
