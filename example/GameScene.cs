@@ -181,6 +181,8 @@ public class GameScene {
 		ingame.targetBtn = button("targetBtn", ingame.transform);
 		ingame.rescueBtn.SetActive(false);
 		ingame.targetBtn.SetActive(false);
+		ingame.rescueBtn.GetComponent<Button>().interactable = false;
+		ingame.targetBtn.GetComponent<Button>().interactable = false;
 
 		game.bg = add<Background>("Background", null);
 		game.bg.game = game;
@@ -248,11 +250,14 @@ public class GameScene {
 		for (int i = (int)Math.Round(seconds * 60f); i > 0; i--) Engine.frame();
 	}
 
+	/// <summary>Whether a CanvasGroup on the part or above it is not interactable, which blocks its buttons.</summary>
+	static bool blocked(Transform t) => t != null && (t.GetComponent<CanvasGroup>()?.interactable == false || blocked(t.parent));
+
 	/// <summary>Taps a part of the scene: one that is hidden, not interactable or not listening does nothing.</summary>
 	static void tap(GameObject target, Action onClick) {
 		Button button = target.GetComponent<Button>();
 		EventTrigger trigger = target.GetComponent<EventTrigger>();
-		if (target.activeInHierarchy && (button == null || button.interactable) && (trigger == null || trigger.enabled)) onClick();
+		if (target.activeInHierarchy && !blocked(target.transform) && (button == null || button.interactable) && (trigger == null || trigger.enabled)) onClick();
 		else Console.WriteLine("[tap] " + target.name + " does not respond");
 	}
 
@@ -261,15 +266,15 @@ public class GameScene {
 		string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 		string arg = words.Length > 1 ? words[1].Trim() : "";
 		switch (words.Length == 0 ? "" : words[0]) {
-			case "wait": wait(float.Parse(arg, CultureInfo.InvariantCulture)); return;
+			case "wait" when float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds): wait(seconds); return;
 			case "state": Console.WriteLine(state()); return;
-			case "press": Input.press(); break;
-			case "release": Input.release(); break;
-			case "play": game.init(); break;
-			case "switch": game.switchCharacter(); break;
+			case "press": EventSystem.current.pointerOverUI = popups.Length > 0; Input.press(); break;
+			case "release": EventSystem.current.pointerOverUI = popups.Length > 0; Input.release(); break;
+			case "play": tap(playButton, game.init); break;
+			case "switch": tap(menu.gameObject, game.switchCharacter); break;
 			case "rescue": tap(ingame.rescueBtn, ingame.usePropeller); break;
 			case "target": tap(ingame.targetBtn, ingame.useTrajectory); break;
-			case "crate" when crates.ContainsKey(arg): crates[arg].purchase(); break;
+			case "crate" when crates.ContainsKey(arg): tap(crates[arg].gameObject, crates[arg].purchase); break;
 			case "unlock-buy": tap(unlock.panel, unlock.buy); break;
 			case "unlock-close": tap(unlock.panel, unlock.close); break;
 			case "saveme-continue": tap(saveme.panel, saveme.continueGame); break;
@@ -278,7 +283,7 @@ public class GameScene {
 			case "spin": tap(wheel.wheel.gameObject, wheel.spin); break;
 			case "video": tap(wheel.videoBtn.gameObject, wheel.watchVideo); break;
 			case "wheel-close": tap(wheel.content, wheel.close); break;
-			case "leaderboard": menu.GetComponent<LeaderBoards>().openLeaderBoard(); break;
+			case "leaderboard": tap(menu.gameObject, menu.GetComponent<LeaderBoards>().openLeaderBoard); break;
 			case "buy" when arg.Length == 1 && arg[0] >= '1' && arg[0] <= '4': tap(purchases[arg[0] - '1'].gameObject, purchases[arg[0] - '1'].purchase); break;
 			case "restore": tap(purchases[4].gameObject, purchases[4].restore); break;
 			case "promo-open": tap(promo.panel, promo.onClick); break;
@@ -286,7 +291,7 @@ public class GameScene {
 			case "illuminati" when arg == "sad": illuminati.setSad(); break;
 			case "illuminati" when arg == "happy": illuminati.sethappy(); break;
 			case "illuminati" when arg == "reset": illuminati.reset(); break;
-			case "facebook": game.GetComponent<LinkOpener>().openFacebook(); break;
+			case "facebook": tap(menu.gameObject, game.GetComponent<LinkOpener>().openFacebook); break;
 			case "install" when arg != "": AndroidJavaObject.installedPackages.Add(arg); break;
 			default:
 				Console.WriteLine("usage: wait S | press | release | play | switch | rescue | target | crate " + string.Join("|", crateNames)
@@ -299,12 +304,15 @@ public class GameScene {
 
 	static string f(float v) => v.ToString("0.00", CultureInfo.InvariantCulture);
 
+	/// <summary>The open popups, whose panels catch the finger.</summary>
+	string[] popups => new[] { saveme.panel, unlock.panel, wheel.content, promo.panel }.Where(p => p.activeInHierarchy)
+		.Select(p => p.transform.parent.gameObject.name.ToLower()).ToArray();
+
 	/// <summary>One line of what the player sees and keeps.</summary>
 	public string state() {
 		GameObject c = player;
 		Vector3 at = c.transform.position;
-		string[] open = new[] { saveme.panel, unlock.panel, wheel.content, promo.panel }.Where(p => p.activeInHierarchy)
-			.Select(p => p.transform.parent.gameObject.name.ToLower()).ToArray();
+		string[] open = popups;
 		IEnumerable<string> ahead = GameObject.FindGameObjectsWithTag("Platform").Select(p => p.transform.position)
 			.Where(p => p.x > at.x).OrderBy(p => p.x).Take(3).Select(p => "(" + f(p.x) + "," + f(p.y) + ")");
 		return "score=" + ingame.score.text + " best=" + ObscuredPrefs.GetInt("Best") + " pies=" + pies.text

@@ -31,6 +31,7 @@ public class JobTests : GameTest {
 		launch();
 		run("play");
 		Assert.True(scene.game.instruction1.activeSelf && scene.ingame.rescueBtn.activeSelf && scene.ingame.targetBtn.activeSelf);
+		Assert.False(scene.ingame.targetBtn.GetComponent<Button>().interactable);
 		Assert.Equal("0 Best: 0", state("score") + " " + scene.ingame.best.text);
 		scene.wait(1.5f);
 		Assert.Equal("hidden True", state("menu") + " " + state("ready"));
@@ -120,6 +121,8 @@ public class JobTests : GameTest {
 	public void aRescueSlowsTheFlight() {
 		launch(("Rescues", 2));
 		play();
+		run("rescue");
+		Assert.Equal("2", state("rescues"));
 		run("press");
 		scene.wait(0.3f);
 		run("release");
@@ -204,6 +207,7 @@ public class JobTests : GameTest {
 
 	[Fact]
 	public void theLeaderboardSignsInThenShows() {
+		ObscuredPrefs.SetDouble("DailyRewardTime", minutesNow);
 		scene = GameScene.load(3);
 		ObscuredPrefs.SetInt("Best", 4);
 		run("leaderboard");

@@ -87,6 +87,42 @@ public class RuleTests : GameTest {
 		Assert.Equal("TARGETBUY", scene.unlock.item.text);
 		run("unlock-buy");
 		Assert.Equal("10 10 5", state("rescues") + " " + state("targets") + " " + state("pies"));
+		ObscuredPrefs.SetInt("Rescues", 0);
+		run("rescue", "unlock-buy");
+		Assert.Equal("unlock 5 0", state("popup") + " " + state("pies") + " " + ObscuredPrefs.GetInt("Rescues"));
+	}
+
+	[Fact]
+	public void theMenuRefusesItsButtonsWhileNotInteractable() {
+		ObscuredPrefs.SetDouble("DailyRewardTime", 1);
+		launch(("PiePoints", 300));
+		run("crate Brofist", "unlock-buy");
+		Assert.Contains("[tap] crateBrofist does not respond", printed());
+		Assert.Equal("300 wheel", state("pies") + " " + state("popup"));
+		run("wheel-close");
+		play();
+		land(ahead[0]);
+		run("press", "release", "play");
+		Assert.Contains("[tap] playButton does not respond", printed());
+		Assert.Equal("1 False", state("score") + " " + state("ready"));
+	}
+
+	[Fact]
+	public void aFingerOnAnOpenPopupDoesNotReachTheGame() {
+		launch();
+		play();
+		run("rescue", "press", "release");
+		Assert.DoesNotContain("Cannon", printed());
+		run("unlock-close", "press", "release");
+		Assert.Contains("[sound] Cannon", printed());
+	}
+
+	[Fact]
+	public void aWaitWithoutSecondsPrintsTheUsage() {
+		launch();
+		printed();
+		run("wait");
+		Assert.StartsWith("usage: wait S", printed());
 	}
 
 	[Fact]
