@@ -33,6 +33,8 @@ public class Character : MonoBehaviour
 
 	private static TweenCallback tw;
 
+	private Coroutine checking;
+
 	private void Awake()
 	{
 		this.menu = GameObject.FindWithTag("Menu").GetComponent<MenuScroller>();
@@ -43,7 +45,10 @@ public class Character : MonoBehaviour
 
 	private void OnDisable()
 	{
-		base.StopCoroutine("checkMove");
+		if (this.checking != null)
+		{
+			base.StopCoroutine(this.checking);
+		}
 	}
 
 	public void init(Transform platform)
@@ -73,7 +78,10 @@ public class Character : MonoBehaviour
 		// from running again on later frames.
 		if (base.transform.position.y < -8f && !this.rig.isKinematic)
 		{
-			base.StopCoroutine("checkMove");
+			if (this.checking != null)
+			{
+				base.StopCoroutine(this.checking);
+			}
 			this.isFlying = false;
 			base.transform.eulerAngles = Vector3.zero;
 			this.rig.velocity = Vector2.zero;
@@ -177,9 +185,12 @@ public class Character : MonoBehaviour
 			MasterAudio.PlaySoundAndForget("BackgroundEffects", 1f, new float?(1f), 0f, "landing_win_grass");
 			coll.gameObject.GetComponent<Platform>().setParticles(true, base.transform);
 		}
-		base.StopCoroutine("checkMove");
+		if (this.checking != null)
+		{
+			base.StopCoroutine(this.checking);
+		}
 		// Each new contact restarts the rest check for the platform just touched.
-		base.StartCoroutine(this.checkMove(coll.transform));
+		this.checking = base.StartCoroutine(this.checkMove(coll.transform));
 		if (this.isPropellering)
 		{
 			MasterAudio.StopAllOfSound("CharactersGeneral");
@@ -197,7 +208,7 @@ public class Character : MonoBehaviour
 		if (this.rig.velocity.x != 0f)
 		{
 			yield return new WaitForEndOfFrame();
-			base.StartCoroutine(this.checkMove(plat));
+			this.checking = base.StartCoroutine(this.checkMove(plat));
 		}
 		else
 		{

@@ -10,6 +10,7 @@ public class Illuminati : MonoBehaviour {
 	public GameObject[] texts;
 
 	private bool canWhistle = true;
+	private Coroutine whistle;
 
 	void Start () {
 	
@@ -47,7 +48,7 @@ public class Illuminati : MonoBehaviour {
 		heart.SetActive(true);
 
 		if(sound){
-			StartCoroutine(playWhistleSound());
+			whistle = StartCoroutine(playWhistleSound());
 			DarkTonic.MasterAudio.MasterAudio.PlaySoundAndForget("IlluminatiGeneral", 1f, 1f, 0f, "illuminati_happy_heartbeat");
 		}
 
@@ -59,7 +60,7 @@ public class Illuminati : MonoBehaviour {
 		yield return StartCoroutine(DarkTonic.MasterAudio.MasterAudio.PlaySoundAndWaitUntilFinished("IlluminatiWhistle"));
 		yield return new WaitForSeconds(Random.Range(3, 5));
 		if(canWhistle) {
-			StartCoroutine(playWhistleSound());
+			whistle = StartCoroutine(playWhistleSound());
 		}
 	}
 
@@ -82,6 +83,8 @@ public class Illuminati : MonoBehaviour {
 		DarkTonic.MasterAudio.MasterAudio.FadeOutAllOfSound("IlluminatiGeneral", 0.5f);
 
 		canWhistle = false;
-		StopCoroutine("playWhistleSound");
+		if(whistle != null) {
+			StopCoroutine(whistle);
+		}
 	}
 }

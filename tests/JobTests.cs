@@ -281,6 +281,9 @@ public class JobTests : GameTest {
 		Assert.Contains("[fade] IlluminatiWhistle", printed());
 		scene.wait(6f);
 		Assert.DoesNotContain("IlluminatiWhistle", printed());
+		run("illuminati happy", "illuminati reset", "illuminati happy");
+		scene.wait(5f);
+		Assert.Equal(3, printed().Split("[sound] IlluminatiWhistle").Length - 1);
 	}
 
 	[Fact]
