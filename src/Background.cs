@@ -19,10 +19,10 @@ public class Background : MonoBehaviour
 		{
 			this.themeObjects[i].setTheme(this.curTheme);
 		}
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Platform");
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] platforms = GameObject.FindGameObjectsWithTag("Platform");
+		for (int i = 0; i < platforms.Length; i++)
 		{
-			array[i].GetComponent<Platform>().setColor(this.curTheme);
+			platforms[i].GetComponent<Platform>().setColor(this.curTheme);
 		}
 		this.game.setCurrentTheme(this.curTheme);
 		// Themes cycle 0, 1, 2. The value applied is the one from before this increment.

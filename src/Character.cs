@@ -95,10 +95,10 @@ public class Character : MonoBehaviour
 				"("
 			}, System.StringSplitOptions.None)[0] + "_lose");
 			GameObject.FindWithTag("Game").GetComponent<Game>().enableRescueBtn(false, true);
-			GameObject[] array = GameObject.FindGameObjectsWithTag("Platform");
-			for (int i = 0; i < array.Length; i++)
+			GameObject[] platforms = GameObject.FindGameObjectsWithTag("Platform");
+			for (int i = 0; i < platforms.Length; i++)
 			{
-				array[i].GetComponent<Platform>().resetAddedPoints();
+				platforms[i].GetComponent<Platform>().resetAddedPoints();
 			}
 			GameObject.FindWithTag("Game").GetComponent<Game>().removeAdditionalScore();
 			// There is one continue per run: continueGame sets watched, and init clears it.
@@ -156,10 +156,10 @@ public class Character : MonoBehaviour
 	{
 		base.transform.position = new Vector3(-7.3f, -2.87f, 0f);
 		this.rig.isKinematic = false;
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Platform");
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] platforms = GameObject.FindGameObjectsWithTag("Platform");
+		for (int i = 0; i < platforms.Length; i++)
 		{
-			array[i].GetComponent<Platform>().destroy();
+			platforms[i].GetComponent<Platform>().destroy();
 		}
 		this.menu.showMenu();
 		GameObject.FindWithTag("Game").GetComponent<Game>().reset();
