@@ -11,7 +11,7 @@ public class AirPLane : MonoBehaviour
 	{
 		// The first flight starts 30 to 90 seconds after Start, and the true flag ignores
 		// timeScale.
-		DOVirtual.DelayedCall(Random.Range(30f, 90f), new TweenCallback(this.startFly), true);
+		DOVirtual.DelayedCall(Random.Range(30f, 90f), this.startFly, true);
 	}
 
 	private void startFly()
@@ -33,7 +33,7 @@ public class AirPLane : MonoBehaviour
 		{
 			base.transform.position = new Vector3(80f, base.transform.position.y, 0f);
 			this.started = false;
-			DOVirtual.DelayedCall(Random.Range(30f, 90f), new TweenCallback(this.startFly), true);
+			DOVirtual.DelayedCall(Random.Range(30f, 90f), this.startFly, true);
 		}
 	}
 }

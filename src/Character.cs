@@ -31,8 +31,6 @@ public class Character : MonoBehaviour
 
 	private bool isPropellering;
 
-	private static TweenCallback tw;
-
 	private Coroutine checking;
 
 	private void Awake()
@@ -90,7 +88,7 @@ public class Character : MonoBehaviour
 			base.StartCoroutine(this.stopAnimation(true));
 			// The clip name is the object name up to the first "(", so "Duck(Clone)" plays
 			// "Duck_lose".
-			MasterAudio.PlaySoundAndForget("CharactersGeneral", 1f, new float?(1f), 0f, base.gameObject.name.Split(new string[]
+			MasterAudio.PlaySoundAndForget("CharactersGeneral", 1f, 1f, 0f, base.gameObject.name.Split(new string[]
 			{
 				"("
 			}, System.StringSplitOptions.None)[0] + "_lose");
@@ -138,7 +136,6 @@ public class Character : MonoBehaviour
 			base.GetComponent<Animator>().speed = 0f;
 		}
 		base.transform.GetChild(0).gameObject.SetActive(false);
-		yield break;
 	}
 
 	public void continueGame()
@@ -169,7 +166,7 @@ public class Character : MonoBehaviour
 	private void OnCollisionEnter2D(Collision2D coll)
 	{
 		// Ignores anything that is not a platform, the start platform and the platform being left.
-		if (!(coll.gameObject.tag == "Platform") || coll.gameObject.GetComponent<Platform>().startPlatform || !(coll.gameObject.transform != this.currentPlatform))
+		if (coll.gameObject.tag != "Platform" || coll.gameObject.GetComponent<Platform>().startPlatform || coll.gameObject.transform == this.currentPlatform)
 		{
 			return;
 		}
@@ -178,11 +175,11 @@ public class Character : MonoBehaviour
 		// particles.
 		if (this.rig.velocity.x == 0f)
 		{
-			MasterAudio.PlaySoundAndForget("BackgroundEffects", 1f, new float?(1f), 0f, "landing_fail_edge");
+			MasterAudio.PlaySoundAndForget("BackgroundEffects", 1f, 1f, 0f, "landing_fail_edge");
 		}
 		else
 		{
-			MasterAudio.PlaySoundAndForget("BackgroundEffects", 1f, new float?(1f), 0f, "landing_win_grass");
+			MasterAudio.PlaySoundAndForget("BackgroundEffects", 1f, 1f, 0f, "landing_win_grass");
 			coll.gameObject.GetComponent<Platform>().setParticles(true, base.transform);
 		}
 		if (this.checking != null)
@@ -214,7 +211,6 @@ public class Character : MonoBehaviour
 		{
 			this.checkGrounded(plat);
 		}
-		yield break;
 	}
 
 	private void checkGrounded(Transform plat)
@@ -254,23 +250,23 @@ public class Character : MonoBehaviour
 			this.isWalking = true;
 			if (base.gameObject.name.Contains("Pug"))
 			{
-				MasterAudio.PlaySound("CharactersGeneral", 1f, new float?(1f), 0f, "Pug_walking", false, false);
+				MasterAudio.PlaySound("CharactersGeneral", 1f, 1f, 0f, "Pug_walking", false, false);
 			}
 			else if (base.gameObject.name.Contains("Brofist"))
 			{
-				MasterAudio.PlaySound("CharactersGeneral", 1f, new float?(1f), 0f, "Brofist_walking", false, false);
+				MasterAudio.PlaySound("CharactersGeneral", 1f, 1f, 0f, "Brofist_walking", false, false);
 			}
 			else if (base.gameObject.name.Contains("Flappy"))
 			{
-				MasterAudio.PlaySound("CharactersGeneral", 1f, new float?(1f), 0f, "FlappyClone_walking", false, false);
+				MasterAudio.PlaySound("CharactersGeneral", 1f, 1f, 0f, "FlappyClone_walking", false, false);
 			}
 			else if (base.gameObject.name.Contains("Lunatic"))
 			{
-				MasterAudio.PlaySound("CharactersGeneral", 1f, new float?(1f), 0f, "LunaticDonkey_walking", false, false);
+				MasterAudio.PlaySound("CharactersGeneral", 1f, 1f, 0f, "LunaticDonkey_walking", false, false);
 			}
 			else if (base.gameObject.name.Contains("Duck"))
 			{
-				MasterAudio.PlaySound("CharactersGeneral", 1f, new float?(1f), 0f, "Duck_walking", false, false);
+				MasterAudio.PlaySound("CharactersGeneral", 1f, 1f, 0f, "Duck_walking", false, false);
 			}
 		}
 	}
@@ -333,7 +329,7 @@ public class Character : MonoBehaviour
 		this.rig.velocity = new Vector2(this.rig.velocity.x / 5f, this.rig.velocity.y / 5f);
 		this.rig.gravityScale /= 5f;
 		base.transform.GetChild(0).gameObject.SetActive(true);
-		MasterAudio.PlaySoundAndForget("CharactersGeneral", 1f, new float?(1f), 0f, "rescue hat");
+		MasterAudio.PlaySoundAndForget("CharactersGeneral", 1f, 1f, 0f, "rescue hat");
 	}
 
 	public void updateVelocity(float val)
