@@ -116,8 +116,8 @@ public class Character : MonoBehaviour
 		if (this.isFlying && !this.isPropellering)
 		{
 			Vector2 velocity = this.rig.velocity;
-			// 57.29578 converts radians to degrees, so the sprite points along its velocity.
-			float z = Mathf.Atan2(velocity.y, velocity.x) * 57.29578f;
+			// The sprite points along its velocity.
+			float z = Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg;
 			base.transform.rotation = Quaternion.AngleAxis(z, Vector3.forward);
 		}
 	}

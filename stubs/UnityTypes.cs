@@ -134,6 +134,7 @@ namespace UnityEngine {
 	}
 
 	public static class Mathf {
+		public const float Rad2Deg = 57.29578f;
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 	}
