@@ -89,7 +89,6 @@ public class GameScene {
 	static GameObject character(string name) {
 		GameObject g = Engine.template(add(name, null, typeof(Character), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animator), typeof(TrajectoryPredictor), typeof(LineRenderer)));
 		g.tag = "Character";
-		g.transform.position = new Vector3(-7.3f, -2.87f, 0f);
 		add("propeller", g.transform).SetActive(false);
 		g.GetComponent<TrajectoryPredictor>().enabled = false;
 		g.GetComponent<LineRenderer>().enabled = false;
